@@ -80,19 +80,6 @@ namespace LORROREL.StepperBoard
     }
 	}
 	
-	public class StepperBoardCommandTimeoutException:StepperBoardIOTimeoutException
-	{
-  	public StepperBoardCommandTimeoutException(string strWhereErrorIsExpected,Exception excCausedThis):
-  	  base(strWhereErrorIsExpected,excCausedThis)
-    {
-    }
-    
-    public StepperBoardCommandTimeoutException(string strWhereErrorIsExpected,string strMore):
-  	  base(strWhereErrorIsExpected,strMore)
-    {
-    }
-	}
-	
   public class StepperBoardCommandAckException:StepperBoardIOException
 	{
   	public const int ABORT_ON_STATUS_ERROR	                = unchecked((int)0x0001);
@@ -247,32 +234,6 @@ namespace LORROREL.StepperBoard
     }
 	}
 	
-	public class StepperBoardUnexpectedlyPausedException:StepperBoardIOException
-	{
-  	public StepperBoardUnexpectedlyPausedException(string strWhereErrorIsExpected,Exception excCausedThis):
-  	  base(strWhereErrorIsExpected,excCausedThis)
-    {
-    }
-    
-    public StepperBoardUnexpectedlyPausedException(string strWhereErrorIsExpected,string strMore):
-  	  base(strWhereErrorIsExpected,strMore)
-    {
-    }
-	}
-	
-	public class StepperBoardFailedSynchException:StepperBoardIOException
-	{
-  	public StepperBoardFailedSynchException(string strWhereErrorIsExpected,Exception excCausedThis):
-  	  base(strWhereErrorIsExpected,excCausedThis)
-    {
-    }
-    
-    public StepperBoardFailedSynchException(string strWhereErrorIsExpected,string strMore):
-  	  base(strWhereErrorIsExpected,strMore)
-    {
-    }
-	}
-	
 	public class StepperBoardHardFailException:StepperBoardIOException
 	{
   	public StepperBoardHardFailException(string strWhereErrorIsExpected,Exception excCausedThis):
@@ -294,19 +255,6 @@ namespace LORROREL.StepperBoard
     }
     
     public StepperBoardCommandFlagsException(string strWhereErrorIsExpected,string strMore):
-  	  base(strWhereErrorIsExpected,strMore)
-    {
-    }
-	}
-	
-	public class StepperBoardIllegalArgumentException:ArgumentException
-	{
-  	public StepperBoardIllegalArgumentException(string strWhereErrorIsExpected,Exception excCausedThis):
-  	  base(strWhereErrorIsExpected,excCausedThis)
-    {
-    }
-    
-    public StepperBoardIllegalArgumentException(string strWhereErrorIsExpected,string strMore):
   	  base(strWhereErrorIsExpected,strMore)
     {
     }

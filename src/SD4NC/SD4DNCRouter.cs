@@ -368,7 +368,7 @@ namespace LORROREL.StepperBoard
           ErrRaise (new StepperBoardFailedSynchException("SD4DNCRouter.IdleWait","Failed idle synch with board -- expected 'I', 'P', 'S', 'G' or 'A', saw '"+strLastResponse+"'"));
         }
 
-        hStepperIO.LogFileWriteTime(StepperBoardIO.LOGFILE_TYPE.TIMING,"SD4DNCRouter:IdleWait -- saw only "+cLastResponseLength+" character response ("+strLastResponse+"); waiting on '*' and trying again");
+        hStepperIO.LogFileWriteTime(StepperBoardIO.LOGFILE_TYPE.LOGFILE_PROBLEM,"SD4DNCRouter:IdleWait -- saw only "+cLastResponseLength+" character response ("+strLastResponse+"); waiting on '*' and trying again");
         
         rc = hStepperIO.ReadToDone(lMaxWait);  // wait for '*'
       }

@@ -15,6 +15,7 @@ namespace LORROREL.StepperBoard
         public const int NC_IDLE_WAITING_ON_PAUSE = 3;
         public const int NC_IDLE_WAITING_ON_INSTANT_STOP = 4;
         public const int NC_IDLE_WAITING_ON_ASYNCH = 5;
+        public const int NML_RES_OK = StepperBoardIO.STP_IDLE_DONE;
 
         public const int idMotorW = 1;
         public const int idMotorX = 2;

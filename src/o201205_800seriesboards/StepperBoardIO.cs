@@ -679,6 +679,10 @@ namespace LORROREL.StepperBoard
                         swLogFile.Write("SENT:");
                         break;
 
+                    case LOGFILE_TYPE.LOGFILE_PROBLEM:
+                        swLogFile.Write("PROBLEM:");
+                        break;
+
                     default:
                         swLogFile.Write("UNKNOWN STATE (" + idReqLogType + "):");
                         break;
@@ -1152,7 +1156,8 @@ namespace LORROREL.StepperBoard
             LOGFILE_CLOSED = 0,
             LOGFILE_HEADER = 1,
             LOGFILE_READ = 2,
-            LOGFILE_WRITE = 3
+            LOGFILE_WRITE = 3,
+            LOGFILE_PROBLEM = 4
         };
     }
 }

@@ -1,4 +1,3 @@
-using LORROREL.StepperBoardIO;
 using System.Runtime.CompilerServices;
 using LORROREL;
 
