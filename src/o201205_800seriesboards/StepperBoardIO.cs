@@ -394,7 +394,7 @@ namespace LORROREL.StepperBoard
             // only valid for Extended firmware codes & present only if a copyright was found
             double fVersion;
             string astr = strCopyright.ToUpper(); // this for the new versions
-            astr = strCopyright.Replace("@", "COPYRIGHT ");
+            astr = astr.Replace("@", "COPYRIGHT ");
             string[] astrItems = astr.Split(achDelim, StringSplitOptions.RemoveEmptyEntries);
             if (astrItems.Length == 0)
                 return "";
@@ -524,7 +524,7 @@ namespace LORROREL.StepperBoard
         /// <param name="strSwitch">example: "/B,19200" or "/P,COM3"</param>
         private void InterpretSwitch(string strSwitch)
         {
-            string strOption = strSwitch.Substring(2);
+            string strOption = strSwitch.Substring(3);
             switch (strSwitch[1])
             {
                 case 'B':

@@ -1,0 +1,29 @@
+using System.Threading;
+using LORROREL.StepperBoard.StandIn;
+
+namespace LORROREL.StepperBoard.Tests
+{
+    /// <summary>
+    /// opens the library's link on a board stand-in as a program does, with a short idle time to keep the tests quick
+    /// </summary>
+    internal static class TestLink
+    {
+        internal static StepperBoardIOClassBuilder Open(BoardStandIn board)
+        {
+            StepperBoardIOClassBuilder io = new StepperBoardIOClassBuilder();
+            io.FastIdleTime = 100;
+            io.PortOpen(board.PortName);
+            return io;
+        }
+
+        /// <summary>
+        /// what the stand-in received from cStart on, once it holds at least cCount bytes more (bytes written with no reply to wait for)
+        /// </summary>
+        internal static string ReceivedFrom(BoardStandIn board, int cStart, int cCount)
+        {
+            for (int i = 0; (i < 200) && (board.Received.Length < cStart + cCount); i++)
+                Thread.Sleep(10);
+            return board.Received.Substring(cStart);
+        }
+    }
+}
