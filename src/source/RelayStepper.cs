@@ -9,13 +9,13 @@ namespace LORROREL
 		{
 			/// <exclude/>
 			public RelayStepper(string strReqRoute):
-				base(strReqRoute, "I", "RelayStepper")
+				base(strReqRoute, "QI", "RelayStepper")
 			{
 			}
 	
 			/// <exclude/>
 			public RelayStepper():
-				base(String.Empty, "I", "RelayStepper")
+				base(String.Empty, "QI", "RelayStepper")
 			{
 			}
 	

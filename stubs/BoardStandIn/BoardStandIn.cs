@@ -157,7 +157,7 @@ namespace LORROREL.StepperBoard.StandIn
             sbParameter.Clear();
             CommandLog?.WriteLine(strParameter + ch);
             string strValue = strParameter.Substring(strParameter.LastIndexOfAny(new char[] { ',', ';' }) + 1);
-            bool fCarried = (strValue != "");
+            bool fCarried = (strValue.IndexOfAny("0123456789".ToCharArray()) >= 0); // a bare '-' or '+' is no number
             if (fCarried)
                 dictValues[ch] = strValue;
             else

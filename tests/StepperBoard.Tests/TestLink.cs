@@ -17,6 +17,16 @@ namespace LORROREL.StepperBoard.Tests
         }
 
         /// <summary>
+        /// what the stand-in received since the last call (from cStart on), for calls that wait for the board's reply
+        /// </summary>
+        internal static string Sent(BoardStandIn board, ref int cStart)
+        {
+            string strSent = board.Received.Substring(cStart);
+            cStart += strSent.Length;
+            return strSent;
+        }
+
+        /// <summary>
         /// what the stand-in received from cStart on, once it holds at least cCount bytes more (bytes written with no reply to wait for)
         /// </summary>
         internal static string ReceivedFrom(BoardStandIn board, int cStart, int cCount)
