@@ -1204,7 +1204,7 @@ namespace LORROREL.StepperBoard
     
     private void SendNegativeQueuedCommandWithParameter(int lParam,string strCmd)
     {
-      hStepperIO.StringWrite("-");
+      SendString("-");
       SendQueuedCommandWithParameter(lParam,strCmd);
     }
     

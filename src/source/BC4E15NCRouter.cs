@@ -198,7 +198,7 @@ namespace LORROREL
 			/// take arguments that are relative to the current position.  Absolute coordinates (W, X, Y and Z) are not
 			/// affected by this command.
 			/// </remarks>
-			public void SetAddressMode(bool fUpdateIsAbsolute)
+			public override void SetAddressMode(bool fUpdateIsAbsolute)
 			{
 				WaitOrTrap("BC4E15NCRouter.SetAddressMode");
 				if(fUpdateIsAbsolute)
