@@ -864,7 +864,7 @@ namespace LORROREL.StepperBoard
         }
         public void SelectMotor(int fsSelections)
         {
-            fsSelections &= idMotorWXYZ;
+            fsSelections &= idMotorAll;
             if ((fsSelections != 0) && (fsSelections != fsCurrentMotorSelections))
             {
                 fsCurrentMotorSelections = fsSelections;

@@ -178,9 +178,9 @@ namespace LORROREL.StepperBoard
 			{
 				lMaxWait = 1000;
 			}
-			LongIdleTime = lMaxWait;
 			int lOldLongWait, i;
 			lOldLongWait = LongIdleTime;
+			LongIdleTime = lMaxWait;
 			for (i = 0; i <= lMaxWait; )
 			{
 				idReturnedStatus = SendCmd("h");
