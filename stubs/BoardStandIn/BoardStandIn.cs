@@ -1,6 +1,6 @@
 // BoardStandIn: a stand-in for a stepper-motor controller board, so that the library can run where no board exists.
 // It rebuilds no firmware: it opens a pseudo-terminal, hands out the terminal's path as the port name and answers the
-// bytes the library writes in the shapes that the library's parsers read (shared/BOARD-STAND-IN.md says exactly how).
+// bytes the library writes in the shapes that the library's parsers read, keeping the values it was sent.
 //   program:    dotnet run --project stubs/BoardStandIn -- "<copyright>" [N=value ...]   (prints the port, then serves)
 //   in-process: using var board = new BoardStandIn("<copyright>", "N=value", ...); io.PortOpen(board.PortName);
 using System;
