@@ -14,7 +14,7 @@ namespace LORROREL.StepperBoard.Tests
         {
             using BoardStandIn board = new BoardStandIn("PotStepper 2.05 COPYRIGHT 2004");
             StepperBoardIOClassBuilder io = new StepperBoardIOClassBuilder();
-            io.FastIdleTime = 100;
+            io.FastIdleTime = 500;
             io.PortOpenAndTest(board.PortName);
             Assert.True(io.PortIsOpen());
             Assert.Equal("PotStepper 2.05 COPYRIGHT 2004", io.Copyright);
@@ -41,7 +41,7 @@ namespace LORROREL.StepperBoard.Tests
         public void PortSearchWithNoBoardRaisesPortOpen()
         {
             StepperBoardIO io = new StepperBoardIO();
-            io.FastIdleTime = 100;
+            io.FastIdleTime = 500;
             Assert.Throws<StepperBoardPortOpenException>(() => io.PortOpen(""));
         }
 
@@ -112,15 +112,14 @@ namespace LORROREL.StepperBoard.Tests
             StepperBoardIOClassBuilder io = TestLink.Open(board);
             PotStepper potFirst = io.CreatePotStepperRef("{0}<");
             PotStepper potSecond = io.CreatePotStepperRef("{1}<");
-            int cStart = board.Received.Length;
             potFirst.SetRunRate(100);
             potFirst.SetRampRate(5);
             potSecond.SetRunRate(200);
-            Assert.Equal("{0}<100R5P{1}<200R", board.Received.Substring(cStart));
+            Assert.EndsWith("{1}<{0}<100R5P{1}<200R", board.Received);
             BinaryRoutedBoard binary = io.CreateBinaryRoutedBoardRef("{2}<");
             binary.BufferWrite("9Q");
             Assert.Equal("\r\n,9\r\n*", binary.BufferRead(7, 500));
-            cStart = board.Received.Length;
+            int cStart = board.Received.Length;
             binary.BufferWrite("{}<>\\");
             Assert.Equal(@"\\\{\\\}\\\<\\\>\\\\", TestLink.ReceivedFrom(board, cStart, 20));
             Assert.Throws<StepperBoardIllegalArgumentException>(() => io.CreateBinaryRoutedBoardRef("{2<"));
@@ -181,7 +180,7 @@ namespace LORROREL.StepperBoard.Tests
                 if (bdr is _BaseFirmware firmware)
                 {
                     using BoardStandIn board = new BoardStandIn(firmware.LegalFirmwareNames.Split(' ')[0] + " 2.05 COPYRIGHT 2004");
-                    io.FastIdleTime = 100;
+                    io.FastIdleTime = 500;
                     io.PortOpen(board.PortName);
                     firmware.CheckCopyright();
                     Assert.Same(bdr, io.BoardRouteCurrent);

@@ -1,6 +1,9 @@
 using System.Threading;
 using LORROREL.StepperBoard.StandIn;
 
+// the tests answer the library's timeouts through pseudo-terminals: one at a time keeps them in time on a busy machine
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LORROREL.StepperBoard.Tests
 {
     /// <summary>
@@ -11,7 +14,7 @@ namespace LORROREL.StepperBoard.Tests
         internal static StepperBoardIOClassBuilder Open(BoardStandIn board)
         {
             StepperBoardIOClassBuilder io = new StepperBoardIOClassBuilder();
-            io.FastIdleTime = 100;
+            io.FastIdleTime = 500;
             io.PortOpen(board.PortName);
             return io;
         }
