@@ -163,7 +163,9 @@ namespace LORROREL.StepperBoard.Tests
             cStart = boardFifo.Received.Length;
             fifo.SendSPIData(8, 2, 0x1234);
             Assert.Equal(66309, fifo.ReportAllIOPorts());
-            Assert.Equal("1193032F9?7?-7?", TestLink.Sent(boardFifo, ref cStart));
+            fifo.SetDac(1, 1.0);
+            Assert.Equal("1193032F9?7?-7?307A", TestLink.Sent(boardFifo, ref cStart));
+            Assert.Equal(50000, fifo.MaxRate);
         }
 
         // job 21: RelayStepper

@@ -37,7 +37,6 @@ namespace LORROREL.StepperBoard
             else
             {
                 idGSFirmwareType = 1;
-                base.sMaxRate = 62500;
             }
         }
 
