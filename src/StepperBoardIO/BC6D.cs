@@ -1111,7 +1111,7 @@ namespace LORROREL.StepperBoard
 		}
         public int ParseLastResponse()
         {
-            string strlast = PackedLastResponse();
+            string strlast = PackedLastResponse().Replace("*", "");
             astrItems = strlast.Split(achCommaDelim);
             return astrItems.Length;
         }

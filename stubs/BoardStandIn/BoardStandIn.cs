@@ -150,13 +150,14 @@ namespace LORROREL.StepperBoard.StandIn
             }
             if (ch == '[')
             {
+                sbParameter.Clear(); // the field's number
                 sbText = new StringBuilder();
                 return;
             }
             string strParameter = sbParameter.ToString();
             sbParameter.Clear();
             CommandLog?.WriteLine(strParameter + ch);
-            string strValue = strParameter.Substring(strParameter.LastIndexOfAny(new char[] { ',', ';' }) + 1);
+            string strValue = strParameter.Substring(strParameter.LastIndexOfAny(new char[] { ',', ';' }) + 1).Replace("$", "");
             bool fCarried = (strValue.IndexOfAny("0123456789".ToCharArray()) >= 0); // a bare '-' or '+' is no number
             if (fCarried)
                 dictValues[ch] = strValue;

@@ -62,11 +62,15 @@ namespace LORROREL.StepperBoard.Tests
             nc.QueueSetIOPorts(5);
             nc.EEPromWriteData(3, -1);
             Assert.Equal("hello*", nc.SetTextField(3, "hello"));
+            nc.SetReportQueueElementSnapshot(4);
+            Assert.Equal(4, nc.ReportQueueElementCurrentExecutionID());
+            nc.AsynchGoToLocation("B", 700);
+            Assert.Equal(700, nc.ReportCurrentB());
             nc.SelectMotor("A");
             nc.SelectMotor("B");
             nc.PauseMotors();
             Assert.Throws<StepperBoardUnexpectedlyPausedException>(() => nc.IdleWaitForFullyStopped());
-            Assert.Equal("1,2,3,4,5,6,Gh7,8,9,10,11,12=h2m-1?12.5R-0.25K10000000P0,90,8,10.5$Ah-5Dh-3e4294967295e3[hello\r16m32mqh",
+            Assert.Equal("1,2,3,4,5,6,Gh7,8,9,10,11,12=h2m-1?12.5R-0.25K10000000P0,90,8,10.5$Ah-5Dh-3e4294967295e3[hello\r4E32m700$Gh-1?16m32mqh",
                 TestLink.Sent(board, ref cStart));
         }
     }
