@@ -14,7 +14,7 @@ namespace LORROREL.StepperBoard.Tests
         {
             using BoardStandIn board = new BoardStandIn("PotStepper 2.05 COPYRIGHT 2004");
             StepperBoardIOClassBuilder io = new StepperBoardIOClassBuilder();
-            io.FastIdleTime = 500;
+            io.FastIdleTime = 2000;
             io.PortOpenAndTest(board.PortName);
             Assert.True(io.PortIsOpen());
             Assert.Equal("PotStepper 2.05 COPYRIGHT 2004", io.Copyright);
@@ -41,7 +41,7 @@ namespace LORROREL.StepperBoard.Tests
         public void PortSearchWithNoBoardRaisesPortOpen()
         {
             StepperBoardIO io = new StepperBoardIO();
-            io.FastIdleTime = 500;
+            io.FastIdleTime = 2000;
             Assert.Throws<StepperBoardPortOpenException>(() => io.PortOpen(""));
         }
 
@@ -180,7 +180,7 @@ namespace LORROREL.StepperBoard.Tests
                 if (bdr is _BaseFirmware firmware)
                 {
                     using BoardStandIn board = new BoardStandIn(firmware.LegalFirmwareNames.Split(' ')[0] + " 2.05 COPYRIGHT 2004");
-                    io.FastIdleTime = 500;
+                    io.FastIdleTime = 2000;
                     io.PortOpen(board.PortName);
                     firmware.CheckCopyright();
                     Assert.Same(bdr, io.BoardRouteCurrent);

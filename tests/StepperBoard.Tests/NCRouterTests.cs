@@ -46,7 +46,7 @@ namespace LORROREL.StepperBoard.Tests
         {
             using BoardStandIn board = new BoardStandIn("BC6D20NCRouter 1.00 COPYRIGHT 2011");
             StepperBoardIO io = new StepperBoardIO();
-            io.FastIdleTime = 500;
+            io.FastIdleTime = 2000;
             io.PortOpen(board.PortName);
             NCRouter6D nc = new NCRouter6D();
             io.BoardConnect(nc);

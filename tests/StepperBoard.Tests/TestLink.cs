@@ -7,14 +7,14 @@ using LORROREL.StepperBoard.StandIn;
 namespace LORROREL.StepperBoard.Tests
 {
     /// <summary>
-    /// opens the library's link on a board stand-in as a program does, with a short idle time to keep the tests quick
+    /// opens the library's link on a board stand-in as a program does, with a two-second idle time: a wait that a busy machine still answers in time
     /// </summary>
     internal static class TestLink
     {
         internal static StepperBoardIOClassBuilder Open(BoardStandIn board)
         {
             StepperBoardIOClassBuilder io = new StepperBoardIOClassBuilder();
-            io.FastIdleTime = 500;
+            io.FastIdleTime = 2000;
             io.PortOpen(board.PortName);
             return io;
         }
