@@ -1556,8 +1556,12 @@ namespace LORROREL.StepperBoard
 		{
       if (fWaitForStopped)
       {
+        int     idWait;
+        
         RequestMotorPause();
-        IdleWaitForFullyStopped();
+        while (((idWait = IdleWait(0)) != NC_IDLE_WAITING_ON_PAUSE) && (idWait != NC_IDLE_DONE) && (idWait != NC_IDLE_INSTANT_STOP))
+        {
+        }  // a paused board has stopped its motors
       }
       
       RequestMotorQuit();

@@ -57,7 +57,8 @@ namespace LORROREL.StepperBoard.Tests
             nc.SetCurrentCoordinates(5, 6, 7, 8);
             Assert.Equal(6, nc.ReportCurrentX());
             nc.SetCurrentWhenMotorInMotion("Y", 100);
-            Assert.Equal("1W2X3Y4ZGi2M-1?9Mi5W6X7Y8Z=2M-1?4M100H", TestLink.Sent(board, ref cStart));
+            nc.StopMotors(true);
+            Assert.Equal("1W2X3Y4ZGi2M-1?9Mi5W6X7Y8Z=2M-1?4M100HqiQ", TestLink.Sent(board, ref cStart));
 
             using BoardStandIn boardBC = new BoardStandIn("BC4E15NCRouter 2.05 COPYRIGHT 2006");
             BC4E15NCRouter bc = TestLink.Open(boardBC).CreateBC4E15NCRouterRef();
@@ -113,7 +114,8 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Throws<StepperBoardUnexpectedlyPausedException>(() => sdX.IdleWaitForFullyStopped());
             sdX.ResumeMotors();
             sdX.IdleWaitForFullyStopped();
-            Assert.Equal("65538e9e-500ph90B8C2D50Ahqhrh", TestLink.Sent(boardX, ref cStart));
+            sdX.StopMotors(true);
+            Assert.Equal("65538e9e-500ph90B8C2D50AhqhrhqhQ", TestLink.Sent(boardX, ref cStart));
         }
     }
 }

@@ -728,8 +728,12 @@ namespace LORROREL.StepperBoard
         {
             if (fWaitForStopped)
             {
+                int lStatus;
+
                 RequestMotorPause();
-                IdleWaitForFullyStopped();
+                while ((lStatus = IdleWait(0)) != NC_IDLE_WAITING_ON_PAUSE && lStatus != NC_IDLE_DONE && lStatus != NC_IDLE_INSTANT_STOP)
+                {
+                } // a paused board has stopped its motors
             }
             RequestMotorQuit();
         }
