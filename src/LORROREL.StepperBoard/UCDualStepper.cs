@@ -1,6 +1,3 @@
-using System.Runtime.CompilerServices;
-using LORROREL;
-
 #pragma warning disable  1591, 1587, 1589, 1570, 1584, 1573
 
 namespace LORROREL.StepperBoard
