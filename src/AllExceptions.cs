@@ -82,16 +82,16 @@ namespace LORROREL.StepperBoard
 	
   public class StepperBoardCommandAckException:StepperBoardIOException
 	{
-  	public const int ABORT_ON_STATUS_ERROR	                = unchecked((int)0x0001);
-  	public const int EXIT_ON_GENERIC_STATUS_ERROR	          = unchecked((int)0x0002);
-  	public const int EXIT_ON_STATUS_2_ERROR	                = unchecked((int)0x0004);
-  	public const int EXIT_ON_VERSION_ERROR	                = unchecked((int)0x0008);
-  	public const int EXIT_ON_CRC_ERROR	                    = unchecked((int)0x0010);
-  	public const int EXIT_ON_UNRECOGNIZED_COMMAND_ERROR	    = unchecked((int)0x0020);
-  	public const int EXIT_ON_PARSE_ERROR	                  = unchecked((int)0x0040);
-  	public const int EXIT_ON_RANGE_ERROR	                  = unchecked((int)0x0080);
-  	public const int EXIT_ON_OPTION_UNAVAILABLE_ERROR	      = unchecked((int)0x0100);
-  	public const int EXIT_ON_DATA_CORRUPT_ERROR	            = unchecked((int)0x0200);
+  	public const int ABORT_ON_STATUS_ERROR	                = 0x0001;
+  	public const int EXIT_ON_GENERIC_STATUS_ERROR	          = 0x0002;
+  	public const int EXIT_ON_STATUS_2_ERROR	                = 0x0004;
+  	public const int EXIT_ON_VERSION_ERROR	                = 0x0008;
+  	public const int EXIT_ON_CRC_ERROR	                    = 0x0010;
+  	public const int EXIT_ON_UNRECOGNIZED_COMMAND_ERROR	    = 0x0020;
+  	public const int EXIT_ON_PARSE_ERROR	                  = 0x0040;
+  	public const int EXIT_ON_RANGE_ERROR	                  = 0x0080;
+  	public const int EXIT_ON_OPTION_UNAVAILABLE_ERROR	      = 0x0100;
+  	public const int EXIT_ON_DATA_CORRUPT_ERROR	            = 0x0200;
 
   	public StepperBoardCommandAckException(string strWhereErrorIsExpected,Exception excCausedThis):
   	  base(strWhereErrorIsExpected,excCausedThis)

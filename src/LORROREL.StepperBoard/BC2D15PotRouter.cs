@@ -61,7 +61,7 @@ namespace LORROREL.StepperBoard
 
 
                 // pick up the true max
-                sMaxRate = (int)ReportNumericSingleValue(-15);
+                sMaxRate = ReportNumericSingleValue(-15);
             }
 
         }

@@ -52,7 +52,7 @@ namespace LORROREL.StepperBoard
 
 
                 // pick up the results of any self test
-                sMaxRate = (int)ReportNumericSingleValue (-15);
+                sMaxRate = ReportNumericSingleValue (-15);
 
 
             }
@@ -156,7 +156,7 @@ namespace LORROREL.StepperBoard
 
             if (idBCFirmwareType == 3)
             {
-                rs = (int)ReportNumericSingleValue(7);
+                rs = ReportNumericSingleValue(7);
                 rs = ((rs >> 8) & 0x0f);
                 // don't report the debounce stuff
             }

@@ -111,7 +111,7 @@ namespace LORROREL.StepperBoard
 			if (zCurrent <= 0.0)
 				return 0;
 			zCurrent *= zScaleCurrent;
-			if (zCurrent > (double)sCurrentMax)
+			if (zCurrent > sCurrentMax)
 				return sCurrentMax;
 			if (zCurrent < 1.0)
 				return 1;

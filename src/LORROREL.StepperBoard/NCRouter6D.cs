@@ -203,7 +203,7 @@ namespace LORROREL.StepperBoard
                 return 0;
             }
             zCurrent *= zScaleCurrent; // converts to mA.
-            if (zCurrent > (double)sCurrentMax)
+            if (zCurrent > sCurrentMax)
             {
                 return sCurrentMax;
             }

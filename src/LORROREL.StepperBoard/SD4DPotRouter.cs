@@ -139,7 +139,7 @@ namespace LORROREL.StepperBoard
         // Force high on the ports selected by the bits of the parameter.
         public void SetSelectedPortsHigh(int lRelayBits)
         {
-            SendValueAndCmd((int)(lRelayBits), "J");
+            SendValueAndCmd(lRelayBits, "J");
         }
 
         // Force low on the ports selected by the bits of the parameter.
@@ -162,7 +162,7 @@ namespace LORROREL.StepperBoard
             fsNewSlewBits = (fsNewSlewBits & 255) << 0x8;
             fsNewSDBits = (fsNewSDBits & 255) << 0x10;
             fsExtendedBits <<= 0x18;
-            fsNewBitsIO0to7 = (int)((fsNewBitsIO0to7 + fsNewSlewBits + fsNewSDBits + fsExtendedBits));
+            fsNewBitsIO0to7 = fsNewBitsIO0to7 + fsNewSlewBits + fsNewSDBits + fsExtendedBits;
             SetSelectedPorts(fsNewBitsIO0to7);
         }
 
@@ -179,7 +179,7 @@ namespace LORROREL.StepperBoard
             fsNewSlewBits = (fsNewSlewBits & 255) << 0x8;
             fsNewSDBits = (fsNewSDBits & 255) << 0x10;
             fsExtendedBits <<= 0x18;
-            fsNewBitsIO0to7 = (int)((fsNewBitsIO0to7 + fsNewSlewBits + fsNewSDBits + fsExtendedBits));
+            fsNewBitsIO0to7 = fsNewBitsIO0to7 + fsNewSlewBits + fsNewSDBits + fsExtendedBits;
             SetSelectedPortsLow(fsNewBitsIO0to7);
         }
 
@@ -195,7 +195,7 @@ namespace LORROREL.StepperBoard
             fsNewSlewBits = (fsNewSlewBits & 255) << 0x8;
             fsNewSDBits = (fsNewSDBits & 255) << 0x10;
             fsExtendedBits <<= 0x18;
-            fsNewBitsIO0to7 = (int)((fsNewBitsIO0to7 + fsNewSlewBits + fsNewSDBits + fsExtendedBits));
+            fsNewBitsIO0to7 = fsNewBitsIO0to7 + fsNewSlewBits + fsNewSDBits + fsExtendedBits;
             SetSelectedPortsHigh(fsNewBitsIO0to7);
         }
 
@@ -247,7 +247,7 @@ namespace LORROREL.StepperBoard
 
         public void SetPulsePolarities(int lPulsePolarities)
         {
-            SendValueAndCmd((int)(lPulsePolarities), "O");
+            SendValueAndCmd(lPulsePolarities, "O");
         }
 
         public void SetPulseWidth(int lPulseWidth)
