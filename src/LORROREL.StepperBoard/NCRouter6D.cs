@@ -466,7 +466,7 @@ namespace LORROREL.StepperBoard
                 case 'S':   idLastWaitType = NC_IDLE_WAITING_ON_INSTANT_STOP; break;
                 case 'i':   idLastWaitType = NC_IDLE_WAITING_ON_ASYNCH; break;
                 default:
-                    idLastWaitType = -1;
+                    idLastWaitType = NC_IDLE_TIMED_OUT;
                     cLastQueueCount = 0;
                     break;
             }

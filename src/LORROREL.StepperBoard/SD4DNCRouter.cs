@@ -473,7 +473,7 @@ namespace LORROREL.StepperBoard
           case 'S':{idLastWaitType = NC_IDLE_INSTANT_STOP;break;}
           default:
           {
-            idLastWaitType = -1;
+            idLastWaitType = NC_IDLE_TIMED_OUT;
             cLastQueueCount= 0;
             break;
           }

@@ -12,11 +12,11 @@ namespace LORROREL.StepperBoard
 	 */
         public SD4DPGenIO(string strReqRoute) : base(strReqRoute, "PT", "SD4DPGenIO SD4DGenIO")
 	{
-	    idSRFirmwareType = 4;
+	    idSRFirmwareType = (int)SRFirmwareType.SRF_SD4DPGENIO;
 	}
         public SD4DPGenIO() : base(string.Empty, "PT", "SD4DPGenIO SD4DGenIO")
 	{
-	    idSRFirmwareType = 4;
+	    idSRFirmwareType = (int)SRFirmwareType.SRF_SD4DPGENIO;
 	}
 	/*
 	 * Implemented
@@ -61,7 +61,7 @@ namespace LORROREL.StepperBoard
         }
         public void SetDacRaw(int idWhichDac, int lDacRaw)
         {
-            if (idSRFirmwareType == 4)
+            if (idSRFirmwareType == (int)SRFirmwareType.SRF_SD4DPGENIO)
 	    {
             	lDacRaw = lDacRaw & 0x0ff;
             	if (idWhichDac <0)
@@ -105,7 +105,7 @@ namespace LORROREL.StepperBoard
         }
         public void SetRdy(int iValue)
         {
-            if (idSRFirmwareType == 5)
+            if (idSRFirmwareType == (int)SRFirmwareType.SRF_SD4DGENIO)
             {
                 SendValueAndCmd(iValue, "r");
             }

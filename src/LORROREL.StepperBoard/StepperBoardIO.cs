@@ -979,12 +979,12 @@ namespace LORROREL.StepperBoard
                     achBuffer[i32Len++] = (char)chRead; // builds last string
                 if (chRead == '*')
                 {
-                    chRead = 0;
+                    chRead = STP_IDLE_DONE;
                     break;  // break if we found an idle state on the command listener
                 }
                 else if (chRead == '~')
                 {
-                    chRead = 1;
+                    chRead = STP_ERR_READTODONE_PAUSED;
                     break;  // flags a command has been issued already, break still needed here
                 }
             }

@@ -45,19 +45,19 @@ namespace LORROREL.StepperBoard
                 idUCCBoardType = value;
                 switch (idUCCBoardType)
                 {
-                    case 1:
+                    case UC_BOARD_UCC3005:
                         {
                             zScaleCurrent = sCurrentMax / 0.5;
                             break;
                         }
 
-                    case 2:
+                    case UC_BOARD_UCC3015:
                         {
                             zScaleCurrent = sCurrentMax / 1.5;
                             break;
                         }
 
-                    case 3:
+                    case UC_BOARD_UCC3030:
                         {
                             zScaleCurrent = sCurrentMax / 3.0;
                             break;
@@ -65,7 +65,7 @@ namespace LORROREL.StepperBoard
 
                     default:
                         {
-                            idUCCBoardType = 0;
+                            idUCCBoardType = UC_BOARD_UNKNOWN;
                             zScaleCurrent = 1.0;
                             break;
                         }

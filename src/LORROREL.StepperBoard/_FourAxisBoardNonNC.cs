@@ -62,7 +62,7 @@ namespace LORROREL.StepperBoard
         public override void ResetBoard(int sMicrostepSize)
         {
             base.ResetBoard(sMicrostepSize);
-            fsCurrentMotorSelections = 15;
+            fsCurrentMotorSelections = idMotorWXYZ;
         }
 
         public override void SelectMotor(string strMotors)
@@ -76,28 +76,28 @@ namespace LORROREL.StepperBoard
                     case 'w':
                     case 'W':
                         {
-                            fsMotorSelections |= 1;
+                            fsMotorSelections |= idMotorW;
                             break;
                         }
 
                     case 'x':
                     case 'X':
                         {
-                            fsMotorSelections |= 2;
+                            fsMotorSelections |= idMotorX;
                             break;
                         }
 
                     case 'y':
                     case 'Y':
                         {
-                            fsMotorSelections |= 4;
+                            fsMotorSelections |= idMotorY;
                             break;
                         }
 
                     case 'z':
                     case 'Z':
                         {
-                            fsMotorSelections |= 8;
+                            fsMotorSelections |= idMotorZ;
                             break;
                         }
 
@@ -106,7 +106,7 @@ namespace LORROREL.StepperBoard
                     case 'A':
                     case 'B':
                         {
-                            fsMotorSelections |= 15;
+                            fsMotorSelections |= idMotorWXYZ;
                             break;
                         }
 
@@ -123,7 +123,7 @@ namespace LORROREL.StepperBoard
 
         public override void SelectMotor(int fsSelections)
         {
-            fsSelections &= 15;
+            fsSelections &= idMotorWXYZ;
             if (fsSelections != 0 && fsSelections != fsCurrentMotorSelections)
             {
                 fsCurrentMotorSelections = fsSelections;
@@ -133,27 +133,27 @@ namespace LORROREL.StepperBoard
 
         public void SelectMotorW()
         {
-            SelectMotor(1);
+            SelectMotor(idMotorW);
         }
 
         public void SelectMotorWXYZ()
         {
-            SelectMotor(15);
+            SelectMotor(idMotorWXYZ);
         }
 
         public void SelectMotorZ()
         {
-            SelectMotor(8);
+            SelectMotor(idMotorZ);
         }
 
         public void SelectWMotor()
         {
-            SelectMotor(1);
+            SelectMotor(idMotorW);
         }
 
         public void SelectZMotor()
         {
-            SelectMotor(8);
+            SelectMotor(idMotorZ);
         }
 
         public void SetIOPorts(int fsNewSlewBits)
