@@ -78,13 +78,9 @@ namespace LORROREL
 			/// </remarks>
 			public void BufferWrite(string strBuffer)
 			{
-				char ch;
 				SelectThisBoard();
-				System.CharEnumerator targEnum = strBuffer.GetEnumerator();
-
-				while(targEnum.MoveNext())
+				foreach(char ch in strBuffer)
 				{
-					ch = targEnum.Current;
 					if("{}<>\\".IndexOf(ch) >= 0)
 						hStepperIO.StringWrite(strEscapeStream);
 					hStepperIO.CharWrite(ch);

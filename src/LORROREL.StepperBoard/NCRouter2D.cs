@@ -735,7 +735,7 @@ namespace LORROREL.StepperBoard
 		public void SetVerboseMode(int sVerboseMode)
 		{
 			int lReportedValue;
-			lReportedValue = SendValueAndCmd(lReportedValue = sVerboseMode, "V");
+			lReportedValue = SendValueAndCmd(sVerboseMode, "V");
 			if (lReportedValue == 0)
 			{
 				if ((sVerboseMode & 0x01) != 0)

@@ -49,8 +49,7 @@ namespace LORROREL.StepperBoard
                 int cpsConnBits = (ReportIOPorts() & 0xff);
                 int fsSlewSwitchesLow = (ReportSlewSwitches() & 0xff);
                 int fsPulsePolaritiesHigh = (ReportPulsePolarities() & 0xff);
-                int iReportedValue = cpsConnBits | (fsSlewSwitchesLow << 8) | (fsPulsePolaritiesHigh << 16);
-                return iReportedValue;
+                return cpsConnBits | (fsSlewSwitchesLow << 8) | (fsPulsePolaritiesHigh << 16);
             }
         }
 

@@ -482,7 +482,6 @@ namespace LORROREL.StepperBoard
 		public void SetVerboseMode(int sVerboseMode)
 		{
 			int rc;
-			bool fCandidateVerbose;
 
 			rc = this.SendValueAndCmd(sVerboseMode, "V");
 			// Follow special verbosity rules to detect glitches
@@ -490,13 +489,11 @@ namespace LORROREL.StepperBoard
 			{
 				if ((sVerboseMode & 1) != 0)
 				{
-					fCandidateVerbose = true;
-					this.VerboseResponse = fCandidateVerbose;
+					this.VerboseResponse = true;
 				}
 				else
 				{
-					fCandidateVerbose = false;
-					this.VerboseResponse = fCandidateVerbose;
+					this.VerboseResponse = false;
 				}
 			}
 		}

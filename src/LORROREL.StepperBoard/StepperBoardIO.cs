@@ -802,19 +802,17 @@ namespace LORROREL.StepperBoard
         public bool PortFindAndOpen()
         {
             PortClose();
-            bool fFound;
             foreach (string strName in GetPortNames())
             {
                 try
                 {
                     PortOpenAndTest(strName);
-                    fFound = true;
                 }
                 catch
                 {
                     continue; // test the next port name in the list
                 }
-                return fFound;
+                return true;
             }
             return false;
         }
@@ -1010,10 +1008,8 @@ namespace LORROREL.StepperBoard
         /// <param name="strBuffer">console console data that will be written</param>
         public void StringWrite(string strBuffer)
         {
-            char ch;
-            foreach (char chToWrite in strBuffer)
+            foreach (char ch in strBuffer)
             {
-                ch = chToWrite;
                 CharWrite(ch);
             }
             LogFileFlush();

@@ -172,7 +172,6 @@ namespace LORROREL.StepperBoard
 		/// </summary>
 		public void IdleWaitForFullyStopped()
 		{
-			int iIdleWaitAttempt;
 			int iIdleStatus;
 
 			// Check for fully stopped until fully stopped without pause comes back.
@@ -181,10 +180,9 @@ namespace LORROREL.StepperBoard
 			do
 			{
 				iIdleStatus = IdleWait(0);
-				iIdleWaitAttempt = iIdleStatus;
 			}
 			while (iIdleStatus < 0);
-			if (iIdleWaitAttempt != 0)
+			if (iIdleStatus != 0)
 			{
 				this.ErrRaise(new StepperBoardUnexpectedlyPausedException("_OneAxisBoard.IdleWaitForFullyStopped",
 								"The board has reported that it is in a 'pause' state when a normal wait for fully stopped is being requested."));
@@ -420,16 +418,7 @@ namespace LORROREL.StepperBoard
 		public void SetVerboseMode(int sVerboseMode)
 		{
 			this.SendValueAndCmd(sVerboseMode, "V");
-			bool fC;
-			if ((sVerboseMode & 1) != 0)
-			{
-				fC = true;
-			}
-			else
-			{
-				fC = false;
-			}
-			VerboseResponse = fC;
+			VerboseResponse = (sVerboseMode & 1) != 0;
 		}
 
 		/// <summary>

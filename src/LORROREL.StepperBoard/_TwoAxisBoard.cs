@@ -102,11 +102,9 @@ namespace LORROREL.StepperBoard
 		public virtual void SelectMotor(string strMotors)
 		{
 			int sMotorAssignments = 0;
-			char c;
 			for (int i = 0; i < strMotors.Length; i++)
 			{
-				c = strMotors[i];
-				switch (c)
+				switch (strMotors[i])
 				{
 					case 'A':
 					case 'B':
