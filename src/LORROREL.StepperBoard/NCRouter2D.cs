@@ -199,7 +199,7 @@ namespace LORROREL.StepperBoard
 						continue;
 					}
 					LongIdleTime = lOldLongWait;
-					ErrRaise(new StepperBoardFailedSynchException("NCStepper.IdleWait", "Failed idle synch with board -- expected " + ("'" + "I" + "x*'") + ", " + ("'" + "P" + "x*'") + ", " + ("'" + "S" + "x'") + ", " + ("'" + "G" + "x*'") + ", " + ("'" + "D" + "x*'") + " or " + ("'" + "A" + "x*'") + ", saw " + hStepperIO.LastResponse));
+					ErrRaise(new StepperBoardFailedSynchException("NCStepper.IdleWait", "Failed idle synch with board -- expected 'Ix*', 'Px*', 'Sx', 'Gx*', 'Dx*' or 'Ax*', saw " + hStepperIO.LastResponse));
 				}
 				if (cLastQueueCount != 0)			// Queue has stuff to board, cannot permit it to enter stopped state
 				{
@@ -229,11 +229,11 @@ namespace LORROREL.StepperBoard
 			{
 				if (status == NC_IDLE_WAITING_ON_PAUSE)
 				{
-					ErrRaise(new StepperBoardUnexpectedlyPausedException("NCStepper.IdleWaitForFullyStopped", "The board has reported that it is in a " + ("'" + "pause" + "'") + " state when a normal wait for fully stopped is being requested."));
+					ErrRaise(new StepperBoardUnexpectedlyPausedException("NCStepper.IdleWaitForFullyStopped", "The board has reported that it is in a 'pause' state when a normal wait for fully stopped is being requested."));
 				}
 				if (status == NC_IDLE_WAITING_ON_INSTANT_STOP)
 				{
-					ErrRaise(new StepperBoardUnexpectedlyPausedException("NCStepper.IdleWaitForFullyStopped", "The board has reported that it is in an " + ("'" + "instant stopped"  + "'") + " state when a normal wait for fully stopped is being requested."));
+					ErrRaise(new StepperBoardUnexpectedlyPausedException("NCStepper.IdleWaitForFullyStopped", "The board has reported that it is in an 'instant stopped' state when a normal wait for fully stopped is being requested."));
 		        }
 	        }
         }
@@ -525,12 +525,12 @@ namespace LORROREL.StepperBoard
 					}
 					case NC_IDLE_WAITING_ON_PAUSE:
 					{
-						ErrRaise(new StepperBoardUnexpectedlyPausedException("NCRouter2D.SendQueuedCommand", "Controller is paused during command " + ("'" + strCmd + "'")));
+						ErrRaise(new StepperBoardUnexpectedlyPausedException("NCRouter2D.SendQueuedCommand", "Controller is paused during command '" + strCmd + "'"));
 						break;
 					}
 					case NC_IDLE_WAITING_ON_INSTANT_STOP:
 					{
-						ErrRaise(new StepperBoardUnexpectedlyPausedException("NCRouter2D.SendQueuedCommand", "Controller is stopped during command " + ("'" + strCmd + "'")));
+						ErrRaise(new StepperBoardUnexpectedlyPausedException("NCRouter2D.SendQueuedCommand", "Controller is stopped during command '" + strCmd + "'"));
 						break;
 					}
 				}
@@ -566,7 +566,7 @@ namespace LORROREL.StepperBoard
 					}
 					default:
 					{
-						ErrRaise(new StepperBoardIllegalArgumentException("NCRouter2D.SelectMotor", "Could not parse requested motor selection. Only X, Y and B are supported, " + "'" + strMotors + "' requested"));
+						ErrRaise(new StepperBoardIllegalArgumentException("NCRouter2D.SelectMotor", "Could not parse requested motor selection. Only X, Y and B are supported, '" + strMotors + "' requested"));
 						break;
 					}
 				}
