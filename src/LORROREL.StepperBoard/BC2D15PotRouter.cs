@@ -294,12 +294,12 @@ namespace LORROREL.StepperBoard
             CheckVersion5Firmware("SetBoardBaudRate");
 
             // note: the first character must be sent at the current baud rate
-            int sBa = ReportNumericResponse(lRate, "b");
+            int lActualRate = ReportNumericResponse(lRate, "b");
 
 
 
             // now change the baud rate on the PC end
-            hStepperIO.BaudRate = sBa;
+            hStepperIO.BaudRate = lActualRate;
         }
 
         public void SetIOConfig(int lIOConfig)

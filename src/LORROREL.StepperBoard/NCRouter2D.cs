@@ -178,10 +178,10 @@ namespace LORROREL.StepperBoard
 			{
 				lMaxWait = 1000;
 			}
-			int lOldLongWait, i;
+			int lOldLongWait, lElapsed;
 			lOldLongWait = LongIdleTime;
 			LongIdleTime = lMaxWait;
-			for (i = 0; i <= lMaxWait; )
+			for (lElapsed = 0; lElapsed <= lMaxWait; )
 			{
 				idReturnedStatus = SendCmd("h");
 				ParseLastWaitResponse();
@@ -193,9 +193,9 @@ namespace LORROREL.StepperBoard
 				else if (idReturnedStatus != 0)
 				{
 					hStepperIO.FlushRoute();
-					if (i == 0)
+					if (lElapsed == 0)
 					{
-						i = 1;
+						lElapsed = 1;
 						continue;
 					}
 					LongIdleTime = lOldLongWait;
@@ -211,7 +211,7 @@ namespace LORROREL.StepperBoard
 					LongIdleTime = lOldLongWait;
 					return idLastWaitType;
 				}
-				i = GetTickCount() - lTickCount;
+				lElapsed = GetTickCount() - lTickCount;
 			}
 			LongIdleTime = lOldLongWait;
 			return NC_IDLE_TIMED_OUT;
@@ -471,8 +471,8 @@ namespace LORROREL.StepperBoard
 			VerboseResponse = true;
 			SendValue(sMicrostepSize);
 			SendString("!");
-			int i = hStepperIO.ReadToDone(400);
-			if (i != 0)
+			int lStatus = hStepperIO.ReadToDone(400);
+			if (lStatus != 0)
 			{
 				hStepperIO.PortOpenAndTest(hStepperIO.PortName);
 			}
@@ -734,9 +734,9 @@ namespace LORROREL.StepperBoard
 		}
 		public void SetVerboseMode(int sVerboseMode)
 		{
-			int lReportedValue;
-			lReportedValue = SendValueAndCmd(sVerboseMode, "V");
-			if (lReportedValue == 0)
+			int lStatus;
+			lStatus = SendValueAndCmd(sVerboseMode, "V");
+			if (lStatus == 0)
 			{
 				if ((sVerboseMode & 0x01) != 0)
 				{

@@ -602,8 +602,8 @@ namespace LORROREL.StepperBoard
 		public void SelectMotor(string strMotors)
 		{
 			int fsSelections = 0;
-			foreach (var strLetter in strMotors) {
-				switch (strLetter) {
+			foreach (var chLetter in strMotors) {
+				switch (chLetter) {
 				case 'W': case 'w': fsSelections |= idMotorW; break;
 				case 'X': case 'x': fsSelections |= idMotorX; break;
 				case 'Y': case 'y': fsSelections |= idMotorY; break;

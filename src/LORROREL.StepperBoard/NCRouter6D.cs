@@ -334,11 +334,11 @@ namespace LORROREL.StepperBoard
 			{
 				lMaxWait = 1000;
 			}			
-			int lWhile;
+			int lElapsed;
 			int lSavedLongTimeout = LongIdleTime;
 			LongIdleTime = lMaxWait;
-			lWhile = 0;
-			while(lWhile <= lMaxWait)
+			lElapsed = 0;
+			while(lElapsed <= lMaxWait)
 			{
 				lFirstResultCode = SendCmd("h");
 				ParseLastWaitResponse();
@@ -350,9 +350,9 @@ namespace LORROREL.StepperBoard
 				if(lFirstResultCode != NC_IDLE_DONE)
 				{
 					hStepperIO.FlushRoute();
-					if(lWhile == 0)
+					if(lElapsed == 0)
 					{
-						lWhile = 1;
+						lElapsed = 1;
 						continue;
 					}
 					LongIdleTime = lSavedLongTimeout;
@@ -370,7 +370,7 @@ namespace LORROREL.StepperBoard
 					LongIdleTime = lSavedLongTimeout;
 					return idLastWaitType;
 				}
-				lWhile = GetTickCount() - lStartTicks;
+				lElapsed = GetTickCount() - lStartTicks;
 			}
 			LongIdleTime = lSavedLongTimeout;
 			return NC_IDLE_TIMED_OUT;

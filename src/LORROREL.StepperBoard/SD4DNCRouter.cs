@@ -422,9 +422,9 @@ namespace LORROREL.StepperBoard
         {
           if (strToReturn.Length == 2)
           {
-            char  cC = strToReturn[0];
+            char  chFirst = strToReturn[0];
             
-            if ((cC >= '0') && (cC <= '9'))
+            if ((chFirst >= '0') && (chFirst <= '9'))
             {
               strToReturn = strLastCmdSent + strToReturn;  // concate
             }

@@ -46,10 +46,10 @@ namespace LORROREL.StepperBoard
             }
             else
             {
-                int cpsConnBits = (ReportIOPorts() & 0xff);
+                int fsIOPorts = (ReportIOPorts() & 0xff);
                 int fsSlewSwitchesLow = (ReportSlewSwitches() & 0xff);
                 int fsPulsePolaritiesHigh = (ReportPulsePolarities() & 0xff);
-                return cpsConnBits | (fsSlewSwitchesLow << 8) | (fsPulsePolaritiesHigh << 16);
+                return fsIOPorts | (fsSlewSwitchesLow << 8) | (fsPulsePolaritiesHigh << 16);
             }
         }
 

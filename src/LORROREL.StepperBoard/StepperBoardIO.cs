@@ -393,9 +393,9 @@ namespace LORROREL.StepperBoard
         {
             // only valid for Extended firmware codes & present only if a copyright was found
             double fVersion;
-            string astr = strCopyright.ToUpper(); // this for the new versions
-            astr = astr.Replace("@", "COPYRIGHT ");
-            string[] astrItems = astr.Split(achDelim, StringSplitOptions.RemoveEmptyEntries);
+            string strCopyrightText = strCopyright.ToUpper(); // this for the new versions
+            strCopyrightText = strCopyrightText.Replace("@", "COPYRIGHT ");
+            string[] astrItems = strCopyrightText.Split(achDelim, StringSplitOptions.RemoveEmptyEntries);
             if (astrItems.Length == 0)
                 return "";
             if (idItemType == 0)
