@@ -6,7 +6,7 @@ namespace LORROREL.StepperBoard.Tests
 {
     public class IOBoardTests
     {
-        // job 19: SerRoute, firmware type from the version
+        // SerRoute, firmware type from the version
         [Fact]
         public void SerRouteRelaysPulsesAndEncoders()
         {
@@ -37,7 +37,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Throws<StepperBoardUnimplementedFeature>(() => serOld.SetCurrentEncoderLocation(3, 500));
         }
 
-        // job 20: SD4DPGenIO
+        // SD4DPGenIO
         [Fact]
         public void SD4DPGenIOGeneratesAndReadsPulses()
         {

@@ -8,7 +8,7 @@ namespace LORROREL.StepperBoard.Tests
 {
     public class LinkTests
     {
-        // job 1: open a board's port and verify its firmware
+        // open a board's port and verify its firmware
         [Fact]
         public void PortOpenAndTestReadsTheFirmwareFromTheCopyright()
         {
@@ -36,7 +36,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal(0, io.FirmwareMajorVersionFromCopyright());
         }
 
-        // job 2: find the board's port by itself; no port here holds a board
+        // find the board's port by itself; no port here holds a board
         [Fact]
         public void PortSearchWithNoBoardRaisesPortOpen()
         {
@@ -45,7 +45,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Throws<StepperBoardPortOpenException>(() => io.PortOpen(""));
         }
 
-        // job 3: command sequences, replies and switches
+        // command sequences, replies and switches
         [Fact]
         public void CommandSequencesAndSwitches()
         {
@@ -69,7 +69,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal(board.PortName, io.PortName);
         }
 
-        // job 4: log the serial traffic to a file
+        // log the serial traffic to a file
         [Fact]
         public void LogFileHoldsTheTrafficUntilClosed()
         {
@@ -91,7 +91,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.DoesNotContain("8Q", strLog);
         }
 
-        // job 5: keep the PC awake on every serial read and write, through the kernel32 stand-in
+        // keep the PC awake on every serial read and write, through the kernel32 stand-in
         [Fact]
         public void EveryReadAndWriteKeepsTheSystemAwake()
         {
@@ -104,7 +104,7 @@ namespace LORROREL.StepperBoard.Tests
             io.PortClose();
         }
 
-        // job 6: routed boards share one bus
+        // routed boards share one bus
         [Fact]
         public void RoutedBoardsShareTheBus()
         {
@@ -126,7 +126,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Throws<StepperBoardIllegalArgumentException>(() => io.CreateBinaryRoutedBoardRef("{0000}<"));
         }
 
-        // job 7: errors carry the link's and the board's state
+        // errors carry the link's and the board's state
         [Fact]
         public void ErrorCarriesLinkAndBoardState()
         {
@@ -138,7 +138,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Contains("<StepperBoardIO.Board.Route>=", ex.ToString());
         }
 
-        // job 8: every board comes from the class builder joined to the link, with or without a route
+        // every board comes from the class builder joined to the link, with or without a route
         [Fact]
         public void ClassBuilderJoinsEveryBoardToTheLink()
         {

@@ -6,7 +6,7 @@ namespace LORROREL.StepperBoard.Tests
 {
     public class NCBoardTests
     {
-        // job 13: two-axis NC boards
+        // two-axis NC boards
         [Fact]
         public void TwoAxisNCBoardsGoToDrawAndSetCurrents()
         {
@@ -43,7 +43,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal(255, uc.CalculateDacFromMotorCurrent(0.0));
         }
 
-        // job 14: four-axis NC boards
+        // four-axis NC boards
         [Fact]
         public void FourAxisNCBoardsGoToAndAddressModes()
         {
@@ -77,7 +77,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Throws<StepperBoardUnimplementedFeature>(() => bc.LastQueueCount);
         }
 
-        // job 15: SD4DNCRouter and SD4DFifoNCStepper, protocol and board type from the firmware version
+        // SD4DNCRouter and SD4DFifoNCStepper, protocol and board type from the firmware version
         [Fact]
         public void SD4DNCBoardsFollowTheirFirmwareVersion()
         {

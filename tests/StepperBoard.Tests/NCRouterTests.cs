@@ -6,7 +6,7 @@ namespace LORROREL.StepperBoard.Tests
 {
     public class NCRouterTests
     {
-        // job 16: NCRouter2D
+        // NCRouter2D
         [Fact]
         public void NCRouter2DGoesToAndKeepsItsLongIdleTime()
         {
@@ -22,7 +22,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal("100X200YGh1B-1?1500H", TestLink.Sent(board, ref cStart));
         }
 
-        // job 17: NCRouter4D
+        // NCRouter4D
         [Fact]
         public void NCRouter4DQueuesPausesAndRestarts()
         {
@@ -40,7 +40,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal("1W2X3Y4ZGh2B-1?-3Dhqhrh", TestLink.Sent(board, ref cStart));
         }
 
-        // job 18: NCRouter6D, as a program connects it itself
+        // NCRouter6D, as a program connects it itself
         [Fact]
         public void NCRouter6DSixAxesFloatsArcsAndMotorsAB()
         {

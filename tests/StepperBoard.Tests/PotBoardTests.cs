@@ -6,7 +6,7 @@ namespace LORROREL.StepperBoard.Tests
 {
     public class PotBoardTests
     {
-        // job 9: PotStepper
+        // PotStepper
         [Fact]
         public void PotStepperMovesAndReportsPerMotor()
         {
@@ -42,7 +42,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal(0, pot.ReportCurrentLocation("Y"));
         }
 
-        // job 10: current-based two-axis pot boards
+        // current-based two-axis pot boards
         [Fact]
         public void CurrentBasedBoardsSendDacCodesAndFirmwareBits()
         {
@@ -88,7 +88,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal("76H", TestLink.Sent(boardUC, ref cStart));
         }
 
-        // job 11: GenStepper version 5 features, refused on older firmware
+        // GenStepper version 5 features, refused on older firmware
         [Fact]
         public void GenStepperVersion5Features()
         {
@@ -117,7 +117,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Throws<StepperBoardUnimplementedFeature>(() => genOld.SetBoardBaudRate(4800));
         }
 
-        // job 12: four-axis pot boards
+        // four-axis pot boards
         [Fact]
         public void FourAxisPotBoards()
         {
@@ -168,7 +168,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal(50000, fifo.MaxRate);
         }
 
-        // job 21: RelayStepper
+        // RelayStepper
         [Fact]
         public void RelayStepperRelaysAndPulseCount()
         {
