@@ -50,7 +50,7 @@ namespace LORROREL.StepperBoard
         {
             base.CheckCopyright();
             idBCFirmwareType = 0;
-            int iMajorVer = base.hStepperIO.FirmwareMajorVersionFromCopyright();
+            int iMajorVer = hStepperIO.FirmwareMajorVersionFromCopyright();
             if (iMajorVer > 0)
             {
                 if (iMajorVer >= 2)
@@ -61,7 +61,7 @@ namespace LORROREL.StepperBoard
 
                 else
                 {
-                    iMajorVer = base.hStepperIO.FirmwareMinorVersionFromCopyright();
+                    iMajorVer = hStepperIO.FirmwareMinorVersionFromCopyright();
                     if (iMajorVer > 22)
                     {
                         idBCFirmwareType = 1;

@@ -24,12 +24,12 @@ namespace LORROREL.StepperBoard
         public override void CheckCopyright()
         {
             base.CheckCopyright();
-            int iMajorVer = base.hStepperIO.FirmwareMajorVersionFromCopyright();
+            int iMajorVer = hStepperIO.FirmwareMajorVersionFromCopyright();
             if (iMajorVer >= 5)
             {
                 idGSFirmwareType = 2;
-                base.sMaxRate = base.ReportNumericSingleValue(-15);
-                base.LongWaitCommands = "e";
+                sMaxRate = ReportNumericSingleValue(-15);
+                LongWaitCommands = "e";
             }
             else
             {
@@ -182,7 +182,7 @@ namespace LORROREL.StepperBoard
         {
             CheckVersion5Firmware("SetBoardBaudRate");
             int lActualRate = ReportNumericResponse(lRate, "b");
-            base.hStepperIO.BaudRate = lActualRate;
+            hStepperIO.BaudRate = lActualRate;
         }
 
         public void SetIOConfig(int lIOConfig)
