@@ -70,7 +70,7 @@ namespace LORROREL.StepperBoard
 	public class StepperBoardIOTimeoutException:System.TimeoutException
 	{
   	public StepperBoardIOTimeoutException(string strWhereErrorIsExpected,Exception excCausedThis):
-  	  base(strWhereErrorIsExpected)
+  	  base(strWhereErrorIsExpected+": Caused by: "+excCausedThis.ToString())
     {
     }
     

@@ -193,12 +193,12 @@ namespace LORROREL.StepperBoard
         #region CONSTRUCTION AND DESTRUCTION
 
         /// <summary>
-        /// constructor for the StepperBoardIO object. Defaults are set and the default route is connected.
+        /// constructor for the StepperBoardIO object. The default route is connected and defaults are set.
         /// </summary>
         public StepperBoardIO()
         {
-            SetDefaults();
             BoardConnect(bdrDefault);
+            SetDefaults();
         }
 
         /// <summary>
@@ -924,6 +924,7 @@ namespace LORROREL.StepperBoard
             if (errStep == 0)
                 return;
             LogFileWriteTime(LOGFILE_TYPE.LOGFILE_HEADER, "...could not connect to StepperBoard product on " + strNewPortName);
+            PortClose();
             if (errStep == 1)
                 ErrRaise(new StepperBoardPortOpenException("StepperBoardIO.PortOpenAndTest", "Failed to open communications port <" + strNewPortName + ">"));
             ErrRaise(new StepperBoardFailedCopyrightException("StepperBoardIO.PortOpenAndTest", "Failed to detect a valid copyright on port <" + strNewPortName + ">.  Saw:\r\n" + strLastResponse));
@@ -1115,7 +1116,7 @@ namespace LORROREL.StepperBoard
         )
         {
             int i32Items = 0;
-            string[] astrList = strFirmwareName.Split(new char[] {}); // split on white space
+            string[] astrList = strFirmwareName.Split(new char[] {}, StringSplitOptions.RemoveEmptyEntries); // split on white space
             foreach (string str in astrList)
             {
                 i32Items++;

@@ -23,6 +23,7 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal(2, io.FirmwareMajorVersionFromCopyright());
             Assert.Equal(5, io.FirmwareMinorVersionFromCopyright());
             Assert.Throws<StepperBoardFailedCopyrightException>(() => io.CreateGenStepperRef().CheckCopyright());
+            Assert.Equal(0, io.WhichCopyright("GenStepper  NCStepper "));
             io.CreatePotStepperRef().CheckCopyright();
             io.ReleaseAll();
         }
@@ -36,13 +37,16 @@ namespace LORROREL.StepperBoard.Tests
             Assert.Equal(0, io.FirmwareMajorVersionFromCopyright());
         }
 
-        // find the board's port by itself; no port here holds a board
+        // find the board's port by itself; no port here holds a board, and a port that no board answers is left closed
         [Fact]
         public void PortSearchWithNoBoardRaisesPortOpen()
         {
             StepperBoardIO io = new StepperBoardIO();
+            Assert.Same(io, io.BoardRouteCurrent.StepperIO);
             io.FastIdleTime = 2000;
             Assert.Throws<StepperBoardPortOpenException>(() => io.PortOpen(""));
+            Assert.Throws<StepperBoardFailedCopyrightException>(() => io.PortOpenAndTest(TestLink.SilentPortName()));
+            Assert.False(io.PortIsOpen());
         }
 
         // command sequences, replies and switches

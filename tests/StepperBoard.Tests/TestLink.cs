@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.InteropServices;
 using System.Threading;
 using LORROREL.StepperBoard.StandIn;
 
@@ -11,6 +13,22 @@ namespace LORROREL.StepperBoard.Tests
     /// </summary>
     internal static class TestLink
     {
+        [DllImport("libc")] private static extern int posix_openpt(int flags);
+        [DllImport("libc")] private static extern int grantpt(int fd);
+        [DllImport("libc")] private static extern int unlockpt(int fd);
+        [DllImport("libc")] private static extern IntPtr ptsname(int fd);
+
+        /// <summary>
+        /// a port with nothing attached: a pseudo-terminal (O_RDWR | O_NOCTTY) that no one answers, kept while the tests run
+        /// </summary>
+        internal static string SilentPortName()
+        {
+            int fd = posix_openpt(0x102);
+            grantpt(fd);
+            unlockpt(fd);
+            return Marshal.PtrToStringAnsi(ptsname(fd));
+        }
+
         internal static StepperBoardIOClassBuilder Open(BoardStandIn board)
         {
             StepperBoardIOClassBuilder io = new StepperBoardIOClassBuilder();
